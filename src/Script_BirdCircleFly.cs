@@ -40,9 +40,8 @@ public class Script_BirdCircleFly : MonoBehaviour
                 center.position +
                 new Vector3(Mathf.Cos(angle), 0, Mathf.Sin(angle)) * radius;
 
-            // Approach height is absolute world Y, but while circling flyHeight is added to
-            // center's Y; they only match when center sits at Y 0.
-            targetPos.y = flyHeight;
+            // The approach ends at the orbit's height, flyHeight above center, as while circling.
+            targetPos.y = center.position.y + flyHeight;
 
             transform.position = Vector3.MoveTowards(
                 transform.position,

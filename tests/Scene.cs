@@ -24,6 +24,23 @@ static class Scene
     public static T Add<T>(string name, string tag = "Untagged") where T : Component =>
         new GameObject(name) { tag = tag }.AddComponent<T>();
 
+    /// <summary>What the scripts write to the console while the action runs.</summary>
+    public static string Console(System.Action action)
+    {
+        var old = System.Console.Out;
+        var log = new System.IO.StringWriter();
+        System.Console.SetOut(log);
+        try { action(); } finally { System.Console.SetOut(old); }
+        return log.ToString();
+    }
+
+    public static GameObject Prefab(string tag)
+    {
+        var prefab = GameObject.Prefab(tag);
+        prefab.tag = tag;
+        return prefab;
+    }
+
     /// <summary>Sets a serialized field, as the Inspector does.</summary>
     public static void Set(object target, string field, object value) =>
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);

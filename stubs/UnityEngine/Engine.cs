@@ -104,6 +104,8 @@ namespace UnityEngine
 
         public static GameObject FindGameObjectWithTag(string tag) =>
             Engine.Live().FirstOrDefault(g => g.CompareTag(tag));
+        public static GameObject[] FindGameObjectsWithTag(string tag) =>
+            Engine.Live().Where(g => g.CompareTag(tag)).ToArray();
 
         /// <summary>Calls the named method on every script of this object, as physics and pointer events do.</summary>
         public void SendMessage(string methodName, object value = null)
