@@ -34,10 +34,9 @@ public class Script_bunny_music : MonoBehaviour
             int count = CountActiveObjects();
 
             // Zero active objects or more than musicLevels holds leaves the current track playing.
-            if (count != currentLevel && count > 0 && count <= musicLevels.Length)
+            // While a fade runs the change waits, and is taken up by the first check after it.
+            if (count != currentLevel && count > 0 && count <= musicLevels.Length && !isFading)
             {
-                // currentLevel is set even if SwitchMusic bails out because a fade is running, so
-                // that change is not retried.
                 StartCoroutine(SwitchMusic(count - 1));
                 currentLevel = count;
             }
