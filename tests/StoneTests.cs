@@ -400,6 +400,7 @@ public class StoneTests
         water.waterSurface = water.lakeCenter = water.transform;
         water.starPairs = new[] { new StarPair { surfaceStar = Prefab("Surface"), topStar = Prefab("Top") } };
         water.splashPrefabsSurface = new[] { Prefab("Splash") };
+        water.splashPrefabsTop = new[] { Prefab("Top splash") };
         water.flyingPrefab = Prefab("Flying");
         water.skyDistance = 10f;
         water.topStarScale = 3f;
@@ -422,8 +423,9 @@ public class StoneTests
         Assert.Null(GameObject.FindGameObjectWithTag("Splash"));
         Assert.True(flying != null);
 
-        Frames(30);
+        for (int i = 0; i < 30 && GameObject.FindGameObjectWithTag("Top") == null; i++) Frames(1);
         var top = GameObject.FindGameObjectWithTag("Top").transform;
+        Assert.InRange(Vector3.Distance(top.position, GameObject.FindGameObjectWithTag("Top splash").transform.position), 0f, 0.3f);
         Assert.InRange(Vector3.Distance(new Vector3(9, 12, 12), top.position), 0f, 0.001f);
         Assert.Equal(Vector3.one * 3, top.localScale);
         Assert.True(flying == null);
