@@ -47,7 +47,7 @@ namespace UnityEngine
         }
 
         public static T FindAnyObjectByType<T>() where T : Object =>
-            Engine.Live().SelectMany(g => g.components).OfType<T>().FirstOrDefault();
+            Engine.Live<T>().FirstOrDefault();
         public static T FindObjectOfType<T>() where T : Object => FindAnyObjectByType<T>();
     }
 
@@ -263,7 +263,7 @@ namespace UnityEngine
             foreach (var r in routines.ToArray()) r.Step();
             routines.RemoveAll(r => r.done);
             foreach (var b in Scripts()) if (b.enabled && b.started) Call(b, "LateUpdate");
-            foreach (var v in Live().SelectMany(g => g.components).OfType<Video.VideoPlayer>().ToArray())
+            foreach (var v in Live<Video.VideoPlayer>().ToArray())
                 if (v.enabled) v.Advance(Time.deltaTime);
             foreach (var d in doomed.ToArray())
                 if (Time.time >= d.at) { doomed.Remove(d); DestroyNow(d.go); }
@@ -271,10 +271,11 @@ namespace UnityEngine
         }
 
         internal static IEnumerable<GameObject> Live() => objects.Where(g => g.inScene && g.activeInHierarchy);
+        internal static IEnumerable<T> Live<T>() => Live().SelectMany(g => g.components).OfType<T>();
 
         // Each script is checked again when its turn comes, as an earlier one may have turned it off.
         static IEnumerable<MonoBehaviour> Scripts() =>
-            Live().SelectMany(g => g.components).OfType<MonoBehaviour>().ToArray()
+            Live<MonoBehaviour>().ToArray()
                 .Where(b => b.gameObject.activeInHierarchy);
 
         internal static void DestroyNow(GameObject go)

@@ -1,7 +1,5 @@
 // Stand-in for the Unity engine: colliders, bodies and ray casts. There is no physics step: the
 // host sends the physics events with GameObject.SendMessage.
-using System.Linq;
-
 namespace UnityEngine
 {
     public enum ForceMode { Impulse }
@@ -73,7 +71,7 @@ namespace UnityEngine
             hitInfo = default;
             Vector3 d = direction.normalized;
             float best = maxDistance;
-            foreach (var c in Engine.Live().SelectMany(g => g.components).OfType<Collider>())
+            foreach (var c in Engine.Live<Collider>())
             {
                 if (!c.enabled) continue;
                 Bounds b = c.bounds;
