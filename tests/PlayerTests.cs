@@ -38,8 +38,7 @@ public class PlayerTests
         New();
         var trigger = Add<Script_collideractivate>("Trigger");
         var collider = trigger.gameObject.AddComponent<BoxCollider>();
-        trigger.hiddenObject = new GameObject("Hidden");
-        trigger.hiddenObject.SetActive(false);
+        trigger.hiddenObject = Switched("Hidden", false);
         Enter(trigger, Add<BoxCollider>("Stone", "Stone"));
         Assert.False(trigger.hiddenObject.activeSelf);
         Assert.True(collider.enabled);
@@ -250,13 +249,6 @@ public class PlayerTests
         Enter(media, player);
         Assert.Equal(0.0, media.videoPlayer.time);
         Assert.True(media.videoPlayer.isPlaying && media.audioSource.isPlaying);
-    }
-
-    static GameObject Switched(string name, bool active)
-    {
-        var obj = new GameObject(name);
-        obj.SetActive(active);
-        return obj;
     }
 
     [Fact]

@@ -34,6 +34,13 @@ static class Scene
         return log.ToString();
     }
 
+    public static GameObject Switched(string name, bool active)
+    {
+        var obj = new GameObject(name);
+        obj.SetActive(active);
+        return obj;
+    }
+
     public static GameObject Prefab(string tag)
     {
         var prefab = GameObject.Prefab(tag);

@@ -253,8 +253,7 @@ public class StoneTests
         New();
         var trigger = Add<Script_Object_spawner_trigger>("Trigger");
         var collider = trigger.gameObject.AddComponent<BoxCollider>();
-        trigger.objectToReveal = new GameObject("Hidden");
-        trigger.objectToReveal.SetActive(false);
+        trigger.objectToReveal = Switched("Hidden", false);
         var player = new GameObject("Player") { tag = "Player" };
         player.AddComponent<BoxCollider>();
         Enter(trigger, player);
@@ -280,11 +279,7 @@ public class StoneTests
         New();
         var trigger = Add<Script_textskytrigger>("Trigger");
         var collider = trigger.gameObject.AddComponent<BoxCollider>();
-        for (int i = 0; i < 2; i++)
-        {
-            trigger.objectsToReveal.Add(new GameObject("Line " + i));
-            trigger.objectsToReveal[i].SetActive(false);
-        }
+        for (int i = 0; i < 2; i++) trigger.objectsToReveal.Add(Switched("Line " + i, false));
         var bird = Stone();
         bird.tag = "Bird";
         Enter(trigger, bird);
