@@ -187,6 +187,10 @@ public class Script_InventoryHUD : MonoBehaviour
 
             icon.sprite = stoneIcon;
             icon.enabled = true;
+
+            // vybraný kámen je zvýrazněn
+            if (i == selectedOccupiedIndex)
+                icon.color = Color.yellow;
         }
     }
 

@@ -28,7 +28,7 @@ public class Script_Video_Player_condition : MonoBehaviour
     public GameObject objectToSpawnAfterCutscene;
 
     bool triggered = false;
-    MonoBehaviour[] cachedPlayerScripts;
+    MonoBehaviour[] cachedPlayerScripts = new MonoBehaviour[0];
     AudioSource audioSource;
 
     void Start()
@@ -68,7 +68,8 @@ public class Script_Video_Player_condition : MonoBehaviour
         // Set first so the cutscene is never started twice.
         triggered = true;
 
-        // Every MonoBehaviour under playerRoot is disabled except this one.
+        // Every MonoBehaviour under playerRoot that is enabled now is disabled, except this one.
+        cachedPlayerScripts = System.Array.FindAll(cachedPlayerScripts, s => s.enabled);
         foreach (var s in cachedPlayerScripts)
             if (s != this) s.enabled = false;
 
@@ -129,8 +130,7 @@ public class Script_Video_Player_condition : MonoBehaviour
             gameObject.SetActive(false);
         }
 
-        // Every cached script is re-enabled, including any that were already disabled before the
-        // cutscene.
+        // Only the scripts the cutscene disabled are re-enabled.
         foreach (var s in cachedPlayerScripts)
             if (s != this) s.enabled = true;
     }

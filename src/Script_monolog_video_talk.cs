@@ -42,7 +42,7 @@ public class Script_monolog_video_talk : MonoBehaviour
 
     private bool triggered = false;
 
-    private MonoBehaviour[] cachedPlayerScripts;
+    private MonoBehaviour[] cachedPlayerScripts = new MonoBehaviour[0];
     private AudioSource audioSource;
 
     private int currentLine = 0;
@@ -93,7 +93,8 @@ public class Script_monolog_video_talk : MonoBehaviour
     {
         triggered = true;
 
-        // zablokování playera
+        // zablokování playera: jen skripty zapnuté teď, takže se zase zapnou jen ty
+        cachedPlayerScripts = System.Array.FindAll(cachedPlayerScripts, s => s.enabled);
         foreach (MonoBehaviour script in cachedPlayerScripts)
         {
             if (script != this)

@@ -41,9 +41,9 @@ public class Script_zajici : MonoBehaviour
                     rotateSpeed * Time.deltaTime
                 );
 
-                // Moves along its current facing, not straight at the target, so turns are arcs
-                // limited to rotateSpeed degrees per second.
-                transform.position += transform.forward * moveSpeed * Time.deltaTime;
+                // Walks straight at the target while turning toward it, so a target inside the
+                // turning circle is reached too.
+                transform.position = Vector3.MoveTowards(transform.position, target, moveSpeed * Time.deltaTime);
 
                 RaycastHit hit;
                 // Snaps to the ground with a ray starting 2 units above and reaching 5 units down.

@@ -291,6 +291,12 @@ public class PlayerTests
         Assert.Equal(new Vector3(1, 2, 3), GameObject.FindGameObjectWithTag("Spawned").transform.position);
         Assert.False(cutscene.gameObject.activeSelf);
         Assert.True(player.enabled && throwing.enabled);
+
+        // Without a player root it plays all the same.
+        cutscene = Add<Script_Video_Player_condition>("Cutscene 2");
+        cutscene.videoPlayer = Screen(100);
+        Frames(1);
+        Assert.True(cutscene.videoPlayer.isPlaying);
     }
 
     [Fact]
@@ -326,6 +332,15 @@ public class PlayerTests
         Assert.NotNull(GameObject.FindGameObjectWithTag("Spawned"));
         Assert.True(player.enabled);
         Assert.False(talk.dialogueText.gameObject.activeSelf);
+
+        // Without a player root it plays all the same.
+        talk = Add<Script_monolog_video_talk>("Monologue 2");
+        talk.videoPlayer = Screen(100);
+        talk.dialogueText = Add<Text>("Text 2");
+        talk.dialogueLines = new[] { "Tři" };
+        Frames(1);
+        Assert.True(talk.videoPlayer.isPlaying);
+        Assert.Equal("Tři", talk.dialogueText.text);
     }
 
     [Fact]

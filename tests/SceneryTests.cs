@@ -107,6 +107,16 @@ public class SceneryTests
         }
         Assert.All(arrived, Assert.True);
         Assert.All(bunnies, b => Assert.InRange(b.position.x, -10.5f, 10.5f));
+
+        // A target inside the turning circle, 0.5 to the side, is reached too.
+        New();
+        Meadow(1).transform.localScale = new Vector3(0.001f, 1, 0.001f);
+        Frames(1);
+        var bunny = GameObject.FindGameObjectWithTag("Bunny").transform;
+        bunny.position = new Vector3(0.5f, 0.5f, 0);
+        Frames(60);
+        Assert.InRange(Vector3.Distance(new Vector3(0, 0.5f, 0), bunny.position), 0f, 0.3f);
+        Assert.False(bunny.GetComponent<Animator>().GetBool("isMoving"));
     }
 
     [Fact]
