@@ -64,11 +64,9 @@ public class Script_BirdCircleFly : MonoBehaviour
             float x = Mathf.Cos(angle) * radius;
             float z = Mathf.Sin(angle) * radius;
 
-            Vector3 pos =
+            transform.position =
                 center.position +
                 new Vector3(x, flyHeight, z);
-
-            transform.position = pos;
 
             // Tangent of the circle (derivative of cos, sin), so the bird faces its direction of
             // travel.

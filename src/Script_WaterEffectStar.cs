@@ -59,9 +59,7 @@ public class Script_WaterEffectStar : MonoBehaviour
 
         flag.processed = true;
 
-        Vector3 hitPos = other.transform.position;
-
-        StartCoroutine(SpawnSurfaceAndFly(hitPos));
+        StartCoroutine(SpawnSurfaceAndFly(other.transform.position));
     }
 
     IEnumerator SpawnSurfaceAndFly(Vector3 hitPos)

@@ -17,8 +17,7 @@ public class Script_zajecilouka : MonoBehaviour
 
         for (int i = 0; i < bunnyCount; i++)
         {
-            Vector3 pos = GetPointOnSurface();
-            Instantiate(bunnyPrefab, pos, Quaternion.identity);
+            Instantiate(bunnyPrefab, GetPointOnSurface(), Quaternion.identity);
         }
     }
 
