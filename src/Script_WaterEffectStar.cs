@@ -117,8 +117,8 @@ public class Script_WaterEffectStar : MonoBehaviour
         // Pushes the point outward from lakeCenter by skyDistance. Example: a surface point 10
         // units from the center with skyDistance 50 lands 60 units out along the same direction.
         Vector3 dirFromLake = (surfacePos - lakeCenter.position).normalized;
-        float distanceToSurface = (surfacePos - lakeCenter.position).magnitude;
-        float totalDistance = distanceToSurface + skyDistance;
+        float distanceFromLake = (surfacePos - lakeCenter.position).magnitude;
+        float totalDistance = distanceFromLake + skyDistance;
 
         Vector3 topPos = lakeCenter.position + dirFromLake * totalDistance;
         // Y is then overwritten, so the sky height is always water level plus skyDistance.
